@@ -49,6 +49,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
 			_sharedSecret = sharedSecret;
 			_refreshToken = refreshToken;
 			_client = new RestClient(_url);
+			_client.AddHandler(CONTENT_TYPE, () => new JsonNetSerializer());
 			_authToken = GetNewAccessToken();
 		}
 

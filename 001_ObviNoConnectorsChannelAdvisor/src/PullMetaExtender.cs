@@ -36,7 +36,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
       {
         // The icon is decoded from an embedded resource on every read, so each get returns a new
         // Bitmap.
-        byte[] bitmapBytes = ResourceHelper.GetEmbeddedResource("ChannelAdvisor.bmp", this.GetType().Assembly);
+        System.IO.Stream bitmapBytes = ResourceHelper.GetEmbeddedResource("ChannelAdvisor.bmp", this.GetType().Assembly);
         return new Bitmap(bitmapBytes);
       }
     }

@@ -1,0 +1,15 @@
+/*
+ * A cancellation, refund or dispute of one order line.
+ */
+namespace ObviNo.Connectors.ChannelAdvisor
+{
+  public class OrderItemAdjustment
+  {
+    public int ID { get; set; }
+    public int OrderItemID { get; set; }
+    public int Quantity { get; set; }
+    public AdjustmentReasonEnum Reason { get; set; }
+    public AdjustmentTypeEnum Type { get; set; }
+    public string Comment { get; set; }
+  }
+}

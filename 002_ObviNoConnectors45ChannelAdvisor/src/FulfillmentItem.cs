@@ -1,0 +1,20 @@
+namespace ObviNo.Connectors45.ChannelAdvisor
+{
+    /// <summary>
+    /// One order line carried by a fulfillment.
+    /// </summary>
+    public class FulfillmentItem
+    {
+        public int ID { get; set; }
+
+        public int FulfillmentID { get; set; }
+
+        public int OrderItemID { get; set; }
+
+        public int ProductID { get; set; }
+
+        public string Sku { get; set; }
+
+        public int Quantity { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using Realisable.Data.Transform;
+using System;
+
+namespace ObviNo.Connectors45.ChannelAdvisor
+{
+    /// <summary>
+    /// Ties a push run to its transform: the import processes audit each record through
+    /// AuditController and report failures through LogError.
+    /// </summary>
+    internal class ImportHelper
+    {
+        private readonly string _transformId;
+
+        public ImportHelper(string transformId, ITransformAuditController auditController)
+        {
+            _transformId = transformId;
+            AuditController = auditController;
+        }
+
+        public ITransformAuditController AuditController { get; private set; }
+
+        public void LogError(Transaction transaction, Exception exception, string message)
+        {
+            AuditController.OnError(_transformId, transaction, exception, message);
+        }
+    }
+}

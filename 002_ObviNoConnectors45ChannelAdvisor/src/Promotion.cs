@@ -1,0 +1,18 @@
+namespace ObviNo.Connectors45.ChannelAdvisor
+{
+    /// <summary>
+    /// A promotion applied to one order line.
+    /// </summary>
+    public class Promotion
+    {
+        public int ID { get; set; }
+
+        public int OrderItemID { get; set; }
+
+        public string Code { get; set; }
+
+        public decimal Amount { get; set; }
+
+        public decimal ShippingAmount { get; set; }
+    }
+}
