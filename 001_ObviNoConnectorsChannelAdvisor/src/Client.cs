@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System;
 using RestSharp;
 using Newtonsoft.Json;
 using System.Text;
+using Realisable.Utils;
 using Realisable.Utils.DTO;
 
 namespace ObviNo.Connectors.ChannelAdvisor
@@ -15,7 +17,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
 		private string _sharedSecret;
 		private AuthToken _authToken;
 		private RestClient _client;
-		private readonly string _url = "https://api.channeladvisor.com/";
+		private readonly string _url = ConfigurationUtil.HasConfigSetting("CHANNELADVISORURL") ? ConfigurationUtil.ConfigurationSetting("CHANNELADVISORURL") : "https://api.channeladvisor.com/";
 
 		private const string AUTH_HEADER = "Authorization";
 		private const string BASIC_PREFIX = "Basic ";
@@ -91,7 +93,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
 
 			var orderData = GetDatas<Order>(endpoint);
 
-			return orderData;
+			return settings.RecordLimit.HasValue ? orderData.Take(settings.RecordLimit.Value).ToList() : orderData;
 		}
 
 		public List<OrderItem> GetOrderItems(int orderId)

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Xml;
 using Newtonsoft.Json;
 using RestSharp;
+using Realisable.Utils;
 using Realisable.Utils.DTO;
 
 namespace ObviNo.Connectors45.ChannelAdvisor
@@ -19,7 +20,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         private AuthToken _authToken = null;
         private RestClient _client = null;
 
-        private readonly string _url = @"https://api.channeladvisor.com/";
+        private readonly string _url = ConfigurationUtil.HasConfigSetting("CHANNELADVISORURL") ? ConfigurationUtil.ConfigurationSetting("CHANNELADVISORURL") : @"https://api.channeladvisor.com/";
 
         private const string AUTH_HEADER = "Authorization";
         private const string BASIC_PREFIX = "Basic ";
@@ -124,7 +125,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
 
             List<Order> orders = GetDatas<Order>(url);
 
-            return orders;
+            return orders.Take(maxRecordLimit).ToList();
         }
 
 
