@@ -134,7 +134,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             TraceWriter.Info(string.Format("ShipOrder({0})", orderId));
 
             string endpoint = BuildShipmentEndpoint(orderId);
-            PostData<Order>(endpoint);
+            ClientResponse<Order> response = PostData<Order>(endpoint);
+
+            if (response.ResponseError != null)
+            {
+                throw new Exception(response.ResponseError.Message);
+            }
         }
 
 
@@ -143,7 +148,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             TraceWriter.Write(string.Format("ExportOrder({0})", orderId));
 
             string endpoint = BuildOrderExportEndpoint(orderId);
-            PostData<Order>(endpoint);
+            ClientResponse<Order> response = PostData<Order>(endpoint);
+
+            if (response.ResponseError != null)
+            {
+                throw new Exception(response.ResponseError.Message);
+            }
         }
 
 
@@ -152,7 +162,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             TraceWriter.Write(string.Format("UnExportOrder({0})", orderId));
 
             string endpoint = BuildOrderExportEndpoint(orderId);
-            DeleteData<Order>(endpoint);
+            ClientResponse<Order> response = DeleteData<Order>(endpoint);
+
+            if (response.ResponseError != null)
+            {
+                throw new Exception(response.ResponseError.Message);
+            }
         }
 
 
@@ -163,7 +178,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             string endpoint = BuildOrderEndpoint(orderId);
             string json = Helper.BuildJson(order);
 
-            PutData<Order>(endpoint, json);
+            ClientResponse<Order> response = PutData<Order>(endpoint, json);
+
+            if (response.ResponseError != null)
+            {
+                throw new Exception(response.ResponseError.Message);
+            }
         }
 
 
@@ -175,7 +195,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             string json = Helper.BuildJson(shipment);
             json = "{ \"Value\": " + json + " }";
 
-            PostData<Shipment>(endpoint, json);
+            ClientResponse<Shipment> response = PostData<Shipment>(endpoint, json);
+
+            if (response.ResponseError != null)
+            {
+                throw new Exception(response.ResponseError.Message);
+            }
         }
 
 
@@ -420,6 +445,11 @@ namespace ObviNo.Connectors45.ChannelAdvisor
 
                 if (response != null)
                 {
+                    if (response.ResponseError != null)
+                    {
+                        throw new Exception(response.ResponseError.Message);
+                    }
+
                     if (!string.IsNullOrEmpty(response.Content))
                     {
                         OData<List<T>> data = DeserializeJsonResponse<OData<List<T>>>(response.Content);
@@ -433,6 +463,10 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                         }
 
                         endpoint = data.NextLink;
+                    }
+                    else
+                    {
+                        endpoint = null;
                     }
                 }
             }
@@ -549,7 +583,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
 
                     TraceWriter.Error("Response Content: " + response.Content);
 
-                    new ManualResetEvent(false).WaitOne(API_FAIL_WAIT_SECONDS * 1000);
+                    Thread.Sleep(API_FAIL_WAIT_SECONDS * 1000);
                 }
                 else
                 {

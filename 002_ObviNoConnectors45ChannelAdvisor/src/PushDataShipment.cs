@@ -159,9 +159,11 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                         throw;
                     case (eTransformErrorAction.Retry):
                         _wrapper.LogError(transaction, e, string.Format("{0}  The entry will attempt to re-save.", message));
-                        // Under Retry, the record is logged as inserted again, but no second call
-                        // to the service is made here.
-                        _wrapper.AuditController.OnInsert(_transformId, transaction);
+                        // Under Retry, the calls to the service are made once more; a second
+                        // failure is logged and the entry discarded, as under Skip.
+                        _errAction = eTransformErrorAction.Skip;
+                        CreateEntry(transaction);
+                        _errAction = eTransformErrorAction.Retry;
                         break;
                     case (eTransformErrorAction.Skip):
                         _wrapper.LogError(transaction, e, string.Format("{0}  The entry will be discarded.", message));
