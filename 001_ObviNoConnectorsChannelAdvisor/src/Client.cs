@@ -61,6 +61,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
 			string endpoint = BuildOrderEndpoint(id);
 			
 			ClientResponse<Order> response = GetData<Order>(endpoint);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 			
 			var orderData = JsonConvert.DeserializeObject<Order>(response.RestResponse.Content);
 
@@ -110,14 +112,18 @@ namespace ObviNo.Connectors.ChannelAdvisor
 		{
 			TraceWriter.Write("ShipOrder({0})", orderId);
 			string endpoint = BuildShipmentEndpoint(orderId);
-			PostData<Order>(endpoint);
+			var response = PostData<Order>(endpoint);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 		}
 
 		public void ExportOrder(int orderId)
 		{
 			TraceWriter.Write("ExportOrder({0})", orderId);
 			string endpoint = BuildOrderExportEndpoint(orderId);
-			PostData<Order>(endpoint);
+			var response = PostData<Order>(endpoint);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 		}
 
 		#endregion
@@ -128,7 +134,9 @@ namespace ObviNo.Connectors.ChannelAdvisor
 		{
 			TraceWriter.Write("UnExportOrder({0})", orderId);
 			string endpoint = BuildOrderExportEndpoint(orderId);
-			DeleteData<Order>(endpoint);
+			var response = DeleteData<Order>(endpoint);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 		}
 
 		#endregion
@@ -142,7 +150,9 @@ namespace ObviNo.Connectors.ChannelAdvisor
 			string endpoint = BuildOrderEndpoint(orderId);
 
 			var json = Helper.BuildJson(order);
-			PutData<Order>(endpoint, json);
+			var response = PutData<Order>(endpoint, json);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 		}
 
 		public void CreateShipment(int orderId, Dictionary<string, object> shipment)
@@ -153,7 +163,9 @@ namespace ObviNo.Connectors.ChannelAdvisor
 
 			var json = Helper.BuildJson(shipment);
 			json = @"{ ""Value"": " + json + " }";
-			PostData<Shipment>(endpoint, json);
+			var response = PostData<Shipment>(endpoint, json);
+			if (response.ResponseError != null)
+				throw new Exception(response.ResponseError.Message);
 		}
 
 		#endregion
@@ -333,7 +345,10 @@ namespace ObviNo.Connectors.ChannelAdvisor
 			request.AddParameter(CONTENT_TYPE_AUTH, postString, ParameterType.RequestBody);
 
 			var response = Post<AuthToken>(request);
-			return HandleResponse(response).Data;
+			var clientResponse = HandleResponse(response);
+			if (clientResponse.ResponseError != null)
+				throw new Exception("Error when attempting to get new AccessToken from ChannelAdvisor: [" + clientResponse.ResponseError.Message + "]");
+			return clientResponse.Data;
 		}
 
 		private string GetBasicAuthHeader()
@@ -364,6 +379,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
 					endpoint = endpoint.Substring(_url.Length);
 
 				ClientResponse<OData<List<T>>> clientResult = GetData<OData<List<T>>>(endpoint);
+				if ((clientResult != null) && (clientResult.ResponseError != null))
+					throw new Exception(clientResult.ResponseError.Message);
 				if ((clientResult != null) && (!string.IsNullOrEmpty(clientResult.Content)))
 				{
 					OData<List<T>> odata = DeserializeJsonResponse<OData<List<T>>>(clientResult.Content);

@@ -87,8 +87,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
       ReaderPositionState state = _readerState.Peek();
 
       // The position starts at -1: with 3 records, successive calls move to 0, 1 and 2, and the
-      // fourth call returns false.
-      if (state.CurrentNodes.Count > (state.CurrentPosition + 1))
+      // fourth call returns false. A placeholder state has no node list and no records.
+      if (state.CurrentNodes != null && state.CurrentNodes.Count > (state.CurrentPosition + 1))
       {
         state.CurrentNode = state.CurrentNodes[++state.CurrentPosition];
         return true;
@@ -170,7 +170,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
       }
 
       //Load the document and add the root node to the state stack.
-      _data.LoadXml(result);
+      if (!string.IsNullOrEmpty(result))
+        _data.LoadXml(result);
       // The root must be a Records element; if it is absent, a placeholder state is pushed and no
       // records are read.
       PushReaderState(_data.SelectSingleNode("/Records"));

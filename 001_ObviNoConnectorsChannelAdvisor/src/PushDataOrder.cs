@@ -111,7 +111,10 @@ namespace ObviNo.Connectors.ChannelAdvisor
 
                     case eTransformErrorAction.Retry:
                         this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will attempt to re-save.", disposisiton));
-                        this._wrapper.AuditController.OnUpdate(this._transformId, transaction);
+                        // The second attempt runs as under Skip, so a second failure is logged and discarded.
+                        this._errAction = eTransformErrorAction.Skip;
+                        CreateEntry(transaction);
+                        this._errAction = eTransformErrorAction.Retry;
                         break;
 
                     case eTransformErrorAction.Skip:

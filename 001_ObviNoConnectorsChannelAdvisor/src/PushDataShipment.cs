@@ -125,8 +125,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
         string exceptionDesc = string.Format(
           "Error whilst processing {0} record.", ENTITY);
 
-        // Abort logs and rethrows, which ends the run; Retry logs and then records the entry
-        // through OnInsert; Skip only logs. Any other value passes over the error without logging
+        // Abort logs and rethrows, which ends the run; Retry logs and then tries the entry once
+        // more, as under Skip; Skip only logs. Any other value passes over the error without logging
         // it.
         switch (_errAction)
         {
@@ -139,7 +139,9 @@ namespace ObviNo.Connectors.ChannelAdvisor
           case eTransformErrorAction.Retry:
             _wrapper.LogError(transaction, ex,
               string.Format("{0}  The entry will attempt to re-save.", exceptionDesc));
-            _wrapper.AuditController.OnInsert(_transformId, transaction);
+            _errAction = eTransformErrorAction.Skip;
+            CreateEntry(transaction);
+            _errAction = eTransformErrorAction.Retry;
             break;
 
           case eTransformErrorAction.Skip:
