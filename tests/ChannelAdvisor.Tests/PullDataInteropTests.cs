@@ -101,6 +101,13 @@ namespace ChannelAdvisor.Tests
         }
 
         [Fact]
+        public void AnUnknownOrderIdOrAFailingOrdersEndpointRaisesTheServiceError()
+        {
+            Assert.Contains("Order 99 does not exist.", Assert.ThrowsAny<Exception>(() => Pull(false, "OptionOrderId=99")).Message);
+            Assert.Contains("Order 99 does not exist.", Assert.ThrowsAny<Exception>(() => Pull(false, "OptionOrderEndpoint=Orders(99)")).Message);
+        }
+
+        [Fact]
         public void RecordLimitAndTestModeCapTheOrders()
         {
             Assert.Equal(new[] { "1", "2", "3" }, Ids(Pull(false, "OptionRecordLimit=3")));

@@ -65,6 +65,29 @@ namespace ChannelAdvisor.Tests
         }
 
         [Fact]
+        public void PushToAnUnknownOrderIsLoggedAsAnError()
+        {
+            Push("Order", eTransformErrorAction.Skip, Record("Order", "ID=99", "PrivateNotes=Lost", "MarkOrderShipped=true"));
+            Push("Shipment", eTransformErrorAction.Skip, Record("Shipment", "OrderID=99", "TrackingNumber=1Z0"));
+
+            Assert.Equal(4, _audit.Lines.Count);
+            Assert.StartsWith("Error | T1 | Order | Error whilst processing Order record.  The entry will be discarded.", _audit.Lines[1]);
+            Assert.StartsWith("Error | T1 | Shipment | Error whilst processing Shipment record.  The entry will be discarded.", _audit.Lines[3]);
+            Assert.All(new[] { _audit.Lines[1], _audit.Lines[3] }, line => Assert.Contains("Order 99 does not exist.", line));
+        }
+
+        [Fact]
+        public void RetryTriesAFailedRecordOnceMoreAndDoesNotAuditItAsSaved()
+        {
+            Push("Order", eTransformErrorAction.Retry, Record("Order", "ID=", "PrivateNotes=Lost"), Record("Order", "ID=2", "PrivateNotes=Kept"), Record("Order", "ID=99"));
+            Push("Shipment", eTransformErrorAction.Retry, Record("Shipment", "OrderID=99", "TrackingNumber=1Z0"));
+
+            Assert.Equal(new[] { "Process", "Error re-save", "Error discarded", "Process", "Update", "Process", "Error re-save", "Error discarded", "Process", "Error re-save", "Error discarded" },
+                _audit.Lines.Select(line => line.Split('|')[0].Trim() + (line.Contains("re-save") ? " re-save" : line.Contains("discarded") ? " discarded" : "")));
+            Assert.Equal("Kept", (string)Order(2)["PrivateNotes"]);
+        }
+
+        [Fact]
         public void PushFailsWhenTheFirstRecordIsOfAnotherType()
         {
             Exception ex = Assert.ThrowsAny<Exception>(() => Push("Order", eTransformErrorAction.Skip, Record("Shipment", "OrderID=1")));
