@@ -12,7 +12,7 @@ using Realisable.Utils.DTO;
 
 namespace ObviNo.Connectors45.ChannelAdvisor
 {
-    public class Client
+    public partial class Client
     {
         private string _refreshToken;
         private string _applicationId;
