@@ -80,7 +80,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
             {
                 _currentImportId = value;
                 
-                var undanceMade = false;
+                var connectionOpened = false;
                 try
                 {
                     foreach (var fieldAttr in _metaDocument[_currentImportId])
@@ -89,10 +89,10 @@ namespace ObviNo.Connectors.ChannelAdvisor
                         if (_updateFlag.ContainsKey(key) && _updateFlag[key])
                             continue;
 
-                        if (!undanceMade)
+                        if (!connectionOpened)
                         {
                             OpenConnection();
-                            undanceMade = true;
+                            connectionOpened = true;
                         }
 
 
@@ -120,7 +120,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
                 }
                 finally
                 {
-                    if (undanceMade)
+                    if (connectionOpened)
                         
                         CloseConnection();
                 }

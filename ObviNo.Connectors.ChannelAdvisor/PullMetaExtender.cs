@@ -36,8 +36,8 @@ namespace ObviNo.Connectors.ChannelAdvisor
       {
         // The icon is decoded from an embedded resource on every read, so each get returns a new
         // Bitmap.
-        System.IO.Stream bitmapBytes = ResourceHelper.GetEmbeddedResource("ChannelAdvisor.bmp", this.GetType().Assembly);
-        return new Bitmap(bitmapBytes);
+        System.IO.Stream bitmapStream = ResourceHelper.GetEmbeddedResource("ChannelAdvisor.bmp", this.GetType().Assembly);
+        return new Bitmap(bitmapStream);
       }
     }
 

@@ -53,17 +53,17 @@ namespace ObviNo.Connectors.ChannelAdvisor
             if (_iterator.EOF)
                 return;
 
-            int ii = 0;
+            int transactionCount = 0;
             while (_iterator.Read())
             {
                 Transaction txn = _iterator.Item();
-                if (ii == 0 && txn.TransactionId != ENTITY)
+                if (transactionCount == 0 && txn.TransactionId != ENTITY)
                 {
                     throw new Exception(string.Format("Invalid Data Structure. The {1} Import does not contain a [{0}] record.", ENTITY, ENTITY_DESC));
                 }
                 _wrapper.AuditController.OnProcess(this._transformId, txn);
                 CreateEntry(txn);
-                ++ii;
+                ++transactionCount;
             }
         }
 
@@ -76,10 +76,10 @@ namespace ObviNo.Connectors.ChannelAdvisor
                 int id = int.Parse(transaction.GetValue(ENTITY_ID_FIELD).ToString());
 
 
-                Dictionary<string, object> list = Helper.BuildDictionary<Order>(transaction);
-                list.Remove(ENTITY_ID_FIELD);
+                Dictionary<string, object> order = Helper.BuildDictionary<Order>(transaction);
+                order.Remove(ENTITY_ID_FIELD);
 
-                _client.UpdateOrder(id, list);
+                _client.UpdateOrder(id, order);
 
                 bool mark;
                 if(transaction.HasField(MARK_ORDER_EXPORTED_FIELD) && transaction.IsFieldSet(MARK_ORDER_EXPORTED_FIELD) && bool.TryParse(transaction.GetValue(MARK_ORDER_EXPORTED_FIELD).ToString(), out mark))
@@ -102,15 +102,15 @@ namespace ObviNo.Connectors.ChannelAdvisor
             }
             catch (Exception ex)
             {
-                string disposisiton = string.Format("Error whilst processing {0} record.", ENTITY);
+                string disposition = string.Format("Error whilst processing {0} record.", ENTITY);
                 switch (_errAction)
                 {
                     case eTransformErrorAction.Abort:
-                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will be discarded.", disposisiton));
+                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will be discarded.", disposition));
                         throw;
 
                     case eTransformErrorAction.Retry:
-                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will attempt to re-save.", disposisiton));
+                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will attempt to re-save.", disposition));
                         // The second attempt runs as under Skip, so a second failure is logged and discarded.
                         this._errAction = eTransformErrorAction.Skip;
                         CreateEntry(transaction);
@@ -118,7 +118,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
                         break;
 
                     case eTransformErrorAction.Skip:
-                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will be discarded.", disposisiton));
+                        this._wrapper.LogError(transaction, ex, string.Format("{0}  The entry will be discarded.", disposition));
                         break;
                 }
             }

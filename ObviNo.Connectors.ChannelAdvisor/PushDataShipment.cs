@@ -109,13 +109,13 @@ namespace ObviNo.Connectors.ChannelAdvisor
         int orderId = int.Parse(transaction.GetValue(ENTITY_ID_FIELD).ToString());
 
         // Get Dictionary
-        Dictionary<string, object> dict = Helper.BuildDictionary<Shipment>(transaction);
+        Dictionary<string, object> shipment = Helper.BuildDictionary<Shipment>(transaction);
         // The order id is passed separately as orderId, so it is dropped from the payload if the
         // Shipment type also has such a property.
-        dict.Remove(ENTITY_ID_FIELD);
+        shipment.Remove(ENTITY_ID_FIELD);
 
         // Create Shipment
-        _client.CreateShipment(orderId, dict);
+        _client.CreateShipment(orderId, shipment);
 
         // Audit
         _wrapper.AuditController.OnInsert(_transformId, transaction);

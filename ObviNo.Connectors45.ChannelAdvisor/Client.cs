@@ -27,7 +27,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         private const string CONTENT_TYPE_HEADER = "Content-Type";
         private const string CONTENT_TYPE = "application/json";
         private const string CONTENT_TYPE_AUTH = "application/x-www-form-urlencoded";
-        private const string AUTO_TOKEN_ENDPOINT = @"oauth2/token";
+        private const string AUTH_TOKEN_ENDPOINT = @"oauth2/token";
         private const string REFRESH_TOKEN_FORMAT_STRING = @"grant_type=refresh_token&refresh_token={0}";
         private const int API_FAIL_WAIT_SECONDS = 5;
         private const int API_FAIL_ATTEMPT_RETRIES = 10;
@@ -393,7 +393,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         {
             TraceWriter.Info("GetNewAccessToken()");
 
-            RestRequest request = new RestRequest(AUTO_TOKEN_ENDPOINT);
+            RestRequest request = new RestRequest(AUTH_TOKEN_ENDPOINT);
             string content = string.Format(REFRESH_TOKEN_FORMAT_STRING, _refreshToken);
             request.AddHeader(CONTENT_TYPE_HEADER, CONTENT_TYPE_AUTH);
             request.AddHeader(AUTH_HEADER, GetBasicAuthHeader());

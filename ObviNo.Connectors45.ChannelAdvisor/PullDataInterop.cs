@@ -296,12 +296,12 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             string optionRecordLimit = GetReaderOptionValue(transformDef, "OptionRecordLimit");
             if (!string.IsNullOrEmpty(optionRecordLimit))
             {
-                int idRecordLimit;
-                if (int.TryParse(optionRecordLimit, out idRecordLimit))
+                int recordLimitValue;
+                if (int.TryParse(optionRecordLimit, out recordLimitValue))
                 {
                     // A record limit that is not a number is ignored, so in test mode the limit
                     // falls back to 32.
-                    _readerOptions.RecordLimit = idRecordLimit;
+                    _readerOptions.RecordLimit = recordLimitValue;
                 }
             }
         }

@@ -154,13 +154,13 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                 int orderId = int.Parse(transaction.GetValue(ENTITY_ID_FIELD).ToString());
 
                 // Copy all values from the iMan Transaction.
-                var settings = Helper.BuildDictionary<Order>(transaction);
+                var order = Helper.BuildDictionary<Order>(transaction);
 
                 // Not needed.
-                settings.Remove(ENTITY_ID_FIELD);
+                order.Remove(ENTITY_ID_FIELD);
 
                 // Do the Update.
-                _client.UpdateOrder(orderId, settings);
+                _client.UpdateOrder(orderId, order);
 
                 // Do additional actions based on the Transaction Field Values.
                 if (transaction.HasField(MARK_ORDER_EXPORTED_FIELD) && transaction.IsFieldSet(MARK_ORDER_EXPORTED_FIELD))

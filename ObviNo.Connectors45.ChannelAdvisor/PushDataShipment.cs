@@ -136,13 +136,13 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                 int orderId = int.Parse(transaction.GetValue(ENTITY_ID_FIELD).ToString());
 
                 // Copy all values from the iMan Transaction.
-                var settings = Helper.BuildDictionary<Shipment>(transaction);
+                var shipment = Helper.BuildDictionary<Shipment>(transaction);
 
                 // Not needed.
-                settings.Remove(ENTITY_ID_FIELD);
+                shipment.Remove(ENTITY_ID_FIELD);
 
                 // Create The Shipment.
-                _client.CreateShipment(orderId, settings);
+                _client.CreateShipment(orderId, shipment);
 
                 // OnInsert is recorded only after CreateShipment returns without throwing.
                 _wrapper.AuditController.OnInsert(_transformId, transaction);

@@ -26,7 +26,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         private static bool _trace;
         private static bool _traceInitialized;
         private static bool _verbose;
-        private static bool _verboseInitalized;
+        private static bool _verboseInitialized;
 
         #endregion Private Fields
 
@@ -55,13 +55,13 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         {
             get
             {
-                if (!_verboseInitalized)
+                if (!_verboseInitialized)
                 {
                     if (ConfigurationUtil.HasConfigSetting(VERBOSE_FLAG))
                     {
                         _verbose = Converter.ConvertTo<bool>(ConfigurationUtil.ConfigurationSetting(VERBOSE_FLAG));
                     }
-                    _verboseInitalized = true;
+                    _verboseInitialized = true;
                 }
 
                 return _verbose;
