@@ -64,9 +64,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
 			if (response.ResponseError != null)
 				throw new Exception(response.ResponseError.Message);
 			
-			var orderData = JsonConvert.DeserializeObject<Order>(response.RestResponse.Content);
-
-			return orderData;
+			return JsonConvert.DeserializeObject<Order>(response.RestResponse.Content);
 		}
 
 		public List<Order> GetOrders()
@@ -102,8 +100,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
 		{
 			TraceWriter.Write(string.Format("GetOrderItems({0})", orderId));
 			string endpoint = BuildEndpoint(string.Format("Orders({0})/Items", orderId));
-			var orderData = GetDatas<OrderItem>(endpoint);
-			return orderData;
+			return GetDatas<OrderItem>(endpoint);
 		}
 
 		#region POSTS

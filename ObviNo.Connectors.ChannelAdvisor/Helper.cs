@@ -49,7 +49,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
           }
           else if (prop.PropertyType.Name == "String")
           {
-            value = (String)propVal;
+            value = propVal;
           }
           else
           {

@@ -27,10 +27,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
         {
             get
             {
-                var bitMap =
-                    new Bitmap(
-                        ResourceHelper.GetEmbeddedResource(CONNECTOR_BITMAP, GetType().Assembly));
-                return bitMap;
+                return new Bitmap(ResourceHelper.GetEmbeddedResource(CONNECTOR_BITMAP, GetType().Assembly));
             }
         }
 

@@ -61,8 +61,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
     {
       get
       {
-        List<string> val = new List<string>();
-        return val;
+        return new List<string>();
       }
     }
 
@@ -70,8 +69,7 @@ namespace ObviNo.Connectors.ChannelAdvisor
     {
       get
       {
-        List<string> val = new List<string>();
-        return val;
+        return new List<string>();
       }
     }
 

@@ -71,7 +71,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                     }
                     else if (info.PropertyType.Name == "String")
                     {
-                        value = (String)inputValue;
+                        value = inputValue;
                     }
                     else
                     {

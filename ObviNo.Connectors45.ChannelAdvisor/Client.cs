@@ -81,9 +81,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
                 throw new Exception(response.ResponseError.Message);
             }
 
-            Order order = JsonConvert.DeserializeObject<Order>(response.RestResponse.Content);
-
-            return order;
+            return JsonConvert.DeserializeObject<Order>(response.RestResponse.Content);
         }
 
 
@@ -422,9 +420,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             RestRequest request = new RestRequest(endpoint);
 
             IRestResponse<T> restResponse = Get<T>(request);
-            ClientResponse<T> response = HandleResponse(restResponse);
-
-            return response;
+            return HandleResponse(restResponse);
         }
 
 
@@ -481,9 +477,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             request.AddParameter(CONTENT_TYPE, json, ParameterType.RequestBody);
 
             IRestResponse<T> restResponse = Post<T>(request);
-            ClientResponse<T> response = HandleResponse(restResponse);
-
-            return response;
+            return HandleResponse(restResponse);
         }
 
 
@@ -492,9 +486,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             RestRequest request = new RestRequest(endpoint);
 
             IRestResponse<T> restResponse = Post<T>(request);
-            ClientResponse<T> response = HandleResponse(restResponse);
-
-            return response;
+            return HandleResponse(restResponse);
         }
 
 
@@ -505,9 +497,7 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             request.AddParameter(CONTENT_TYPE, json, ParameterType.RequestBody);
 
             IRestResponse<T> restResponse = Put<T>(request);
-            ClientResponse<T> response = HandleResponse(restResponse);
-
-            return response;
+            return HandleResponse(restResponse);
         }
 
 
@@ -516,53 +506,41 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             RestRequest request = new RestRequest(endpoint);
 
             IRestResponse<T> restResponse = Delete<T>(request);
-            ClientResponse<T> response = HandleResponse(restResponse);
-
-            return response;
+            return HandleResponse(restResponse);
         }
 
 
         private IRestResponse<T> Get<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.GET;
-            IRestResponse<T> restResponse = Execute<T>(request);
-
-            return restResponse;
+            return Execute<T>(request);
         }
 
 
         private IRestResponse<T> Post<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.POST;
-            IRestResponse<T> restResponse = Execute<T>(request);
-
-            return restResponse;
+            return Execute<T>(request);
         }
 
         private IRestResponse<T> Put<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.PUT;
-            IRestResponse<T> restResponse = Execute<T>(request);
-
-            return restResponse;
+            return Execute<T>(request);
         }
 
 
         private IRestResponse<T> Delete<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.DELETE;
-            IRestResponse<T> restResponse = Execute<T>(request);
-
-            return restResponse;
+            return Execute<T>(request);
         }
 
 
         private IRestResponse<T> Execute<T>(IRestRequest restRequest) where T : new()
         {
             restRequest.RequestFormat = DataFormat.Json;
-            IRestResponse<T> restResponse = ProcessRequest<T>(restRequest);
-
-            return restResponse;
+            return ProcessRequest<T>(restRequest);
         }
 
 

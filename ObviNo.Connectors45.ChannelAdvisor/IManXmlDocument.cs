@@ -58,13 +58,11 @@ namespace ObviNo.Connectors45.ChannelAdvisor
         }
         public System.Xml.XmlElement NewRecordsElement(string name)
         {
-            System.Xml.XmlElement element = NewElement("Records", name);
-            return element;
+            return NewElement("Records", name);
         }
         public System.Xml.XmlElement NewRecordElement()
         {
-            System.Xml.XmlElement element = NewElement("Record");
-            return element;
+            return NewElement("Record");
         }
         public void AppendFieldValueChildren(System.Xml.XmlElement parent, object obj, IList<string> fields)
         {

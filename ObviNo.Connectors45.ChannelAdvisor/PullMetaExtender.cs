@@ -131,14 +131,9 @@ namespace ObviNo.Connectors45.ChannelAdvisor
             // language is ignored and the labels are fixed English.
             IList<ReaderOption> options = new List<ReaderOption>();
 
-            ReaderOption endpointOption = new ReaderOption("OptionOrderEndpoint", "Order Endpoint - Defaults to \"Orders\"");
-            options.Add(endpointOption);
-
-            ReaderOption orderIdOption = new ReaderOption("OptionOrderId", "Single Order Id - Will override Order Endpoint Option");
-            options.Add(orderIdOption);
-
-            ReaderOption recordLimitOption = new ReaderOption("OptionRecordLimit", "Record Limit");
-            options.Add(recordLimitOption);
+            options.Add(new ReaderOption("OptionOrderEndpoint", "Order Endpoint - Defaults to \"Orders\""));
+            options.Add(new ReaderOption("OptionOrderId", "Single Order Id - Will override Order Endpoint Option"));
+            options.Add(new ReaderOption("OptionRecordLimit", "Record Limit"));
 
             return options;
         }
