@@ -1,4 +1,4 @@
-// The start: a short stand-in of the host program. It loads a connector plug-in by its path,
+// A short stand-in of the host program. It loads a connector plug-in by its path,
 // creates the plug-in's classes by name and runs their jobs the way the host does.
 using System;
 using System.Collections.Generic;
